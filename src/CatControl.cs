@@ -100,7 +100,7 @@ public sealed class CatControl : FrameworkElement
     /// <summary>
     /// Freezing makes the brush read-only, so WPF does not track it for changes.
     /// </summary>
-    private static SolidColorBrush Freeze(Color color)
+    internal static SolidColorBrush Freeze(Color color)
     {
         var brush = new SolidColorBrush(color);
         brush.Freeze();
