@@ -40,7 +40,7 @@ public partial class App : WpfApplication
 
         _tray.LeftClicked += (_, _) => _player.Toggle();
         _tray.RightClicked += (_, _) =>
-            _flyout.Toggle(System.Windows.Forms.Cursor.Position);
+            _flyout.Toggle(Cursor.Position);
         _player.PropertyChanged += (_, _) => UpdateTray();
         UpdateTray();
     }
